@@ -115,7 +115,7 @@ public static class Example
             return;
         }
         var line = indent + t.gameObject.name;
-        foreach (var component in t.gameObject.GetComponents()) {
+        foreach (var component in t.gameObject.GetComponents<Component>()) {
             line += component switch {
                 TextMeshProUGUI text => " \"" + text.text.Replace("\n", "\\n") + "\"",
                 Button button => button.interactable ? " [button]" : " [button, not interactable]",

@@ -78,7 +78,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public Component[] GetComponents() => components.ToArray();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public void SetActive(bool value) {
             if (activeSelf == value) {
@@ -208,9 +208,9 @@ namespace UnityEngine
         internal bool running => awoken && gameObject.live && gameObject.activeInHierarchy;
 
         public void StartCoroutine(IEnumerator routine) {
-            var started = new Routine { body = routine };
-            if (started.Next()) {
-                routines.Add(started);
+            var coroutine = new Routine { body = routine };
+            if (coroutine.Next()) {
+                routines.Add(coroutine);
             }
         }
 
