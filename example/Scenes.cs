@@ -23,8 +23,10 @@ public static class Scenes
         Engine.AddScene("End", End);
     }
 
-    // MenuUI comes first, so that it subscribes to OnDataLoaded before GlobalStats loads.
+    // GlobalStats comes first, so that it loads and raises OnDataLoaded before MenuUI subscribes.
     static void Menu() {
+        Add<GlobalStats>(Obj("GlobalStats"), "mobile", mobile, "devMode", devMode,
+            "achievementUnlockedStates", new List<bool> { true }, "playerName", "Nameless");
         var canvas = Obj("MenuUI");
         var main = Obj("MainPanel", canvas, false);
         var settings = Obj("SettingsPanel", canvas, false);
@@ -44,8 +46,6 @@ public static class Scenes
             "MusicText", Text("MusicText", settings),
             "SoundText", Text("SoundText", settings),
             "EraseDataPanel", Obj("EraseDataPanel", canvas, false));
-        Add<GlobalStats>(Obj("GlobalStats"), "mobile", mobile, "devMode", devMode,
-            "achievementUnlockedStates", new List<bool> { true }, "playerName", "Nameless");
         Add<Achievements>(Obj("Achievements"));
         Add<AdManager>(Obj("AdManager"));
         Add<Music>(Obj("Music"), "musicAudioMixer", musicMixer);

@@ -10,10 +10,6 @@ using TMPro;
 public class MenuUI : MonoBehaviour
 {
     public static MenuUI instance;
-    /// <summary>
-    /// Static, so it survives scene reloads; only the first menu load skips the manual refresh.
-    /// </summary>
-    static bool firstTime = true;
 
     [SerializeField] private GameObject mainPanel;
     [SerializeField] private TextMeshProUGUI infoText;
@@ -51,14 +47,9 @@ public class MenuUI : MonoBehaviour
 
     // Start is called before the first frame update
     IEnumerator Start() {
-        if (firstTime) {
-            firstTime = false;
-        } else {
-            // On the first load, GlobalStats.Awake has already fired OnDataLoaded before this
-            // subscribed, so the texts rely on that path, and on later loads they are refreshed
-            // here.
-            onDataLoaded(); // if not something is loaded twice
-        }
+        // GlobalStats.Awake may fire OnDataLoaded before this subscribes, on the first load as on
+        // later ones, so the texts are refreshed here every time.
+        onDataLoaded();
 
         unlockAllCarsButton.SetActive(GlobalStats.instance.devMode); // for testing!
 

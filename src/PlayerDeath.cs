@@ -36,6 +36,7 @@ public class PlayerDeath : MonoBehaviour
         // Reuses one corpse object after the first death instead of making a new one.
         if (spawnedCorpse) {
             spawnedCorpse.SetActive(true);
+            spawnedCorpse.transform.position = transform.position;
             spawnedCorpse.transform.rotation = transform.rotation;
         } else {
             spawnedCorpse = GameObject.Instantiate(corpsePrefab, transform.position, transform.rotation); //FIRST TIME

@@ -62,6 +62,8 @@ public class UI : MonoBehaviour
 
     public void Restart()
     {
+        // Reset as in Menu, in case the pause menu left it at 0.
+        Time.timeScale = 1;
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 

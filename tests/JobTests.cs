@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -81,6 +82,21 @@ public class JobTests
         return output.ToString();
     }
 
+    // The example launched as a program of its own, in a new folder, fed these lines.
+    static string Launched(params string[] lines) {
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll")) {
+            WorkingDirectory = Directory.CreateTempSubdirectory().FullName,
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+        };
+        using var example = Process.Start(start);
+        example.StandardInput.Write(string.Join("\n", lines) + "\n");
+        example.StandardInput.Close();
+        string output = example.StandardOutput.ReadToEnd();
+        example.WaitForExit();
+        return output;
+    }
+
     [Fact]
     public void SavedProgressIsWrittenOnTheFirstRunAndFoundByTheNext() {
         Start();
@@ -89,6 +105,7 @@ public class JobTests
         Stats.maxScoreEndless = 12;
         Stats.SaveData();
         Start();
+        Run("frames 1");
         Assert.Equal("Score: 12", Text("MaxScoreEndless"));
     }
 
@@ -103,6 +120,8 @@ public class JobTests
         Assert.Equal("Score: 0", Text("MaxScoreEndless"));
         Assert.True(Shown("UnlockAllCars"));
         Assert.Contains("Dev Mode", Text("Info"));
+        // The first menu after a launch, where GlobalStats has loaded before MenuUI subscribed.
+        Assert.Contains("MinDeathsNormal \"Deaths: -1\"", Launched("frames 151", "show"));
     }
 
     [Fact]
@@ -304,11 +323,12 @@ public class JobTests
         Run("frames 1", "touch TouchNKill");
         Assert.NotEqual(visible, Shown("CarContainer"));
         Assert.True(Shown("Player"));
-        Run("frames 180");
+        Run("axis Horizontal 1", "frames 180", "axis Horizontal 0");
         Assert.True(Shown("CarContainer"));
         Assert.NotEqual(resting, ring.rotation.y, 2);
         Run("touch TouchNKill");
         Assert.False(Shown("Player"));
+        Assert.Equal(PlayerMove.instance.transform.position, Named("CrashedCar(Clone)").transform.position);
         Assert.True(Shown("GameOverMobile"));
         Assert.False(Shown("Revive"));
     }
@@ -329,6 +349,9 @@ public class JobTests
         Assert.Equal(1f, Time.timeScale);
         Run("click UI.Pause", "click UI.Resume");
         Assert.False(Shown("PauseMenu"));
+        Assert.Equal(1f, Time.timeScale);
+        Run("click UI.Pause", "click UI.Restart", "frames 1");
+        Assert.Equal("Game", Scene);
         Assert.Equal(1f, Time.timeScale);
         Run("click UI.Pause", "click UI.Menu");
         Assert.Equal("Menu", Scene);
