@@ -43,6 +43,6 @@ public class CarModels : MonoBehaviour
         // the achievement with the index that is parameter of the function
         // returns true if already unlocked, otherwise false
         int achievementIndex = Achievements.instance.getAchievementIndexByCar(GlobalStats.instance.getCar());
-        var nnn = GlobalStats.instance.AchievementExistsAndUnlocked(achievementIndex);
+        var carUnlocked = GlobalStats.instance.AchievementExistsAndUnlocked(achievementIndex);
     }
 }

@@ -69,14 +69,14 @@ public class PlayerMove : MonoBehaviour
 
         float updown = Mathf.Sin(angle);
 
-        float x = Mathf.Cos(angle);
+        float z = Mathf.Cos(angle);
 
         // Circle lies in the Y-Z plane around the start position, so x is constant; angle 0 puts
         // the player at offset.z + distance.
-        transform.position = new Vector3(offset.x, offset.y + (updown * distance), offset.z + (x * distance));
+        transform.position = new Vector3(offset.x, offset.y + (updown * distance), offset.z + (z * distance));
 
         // Points local up outward along the radius so the character stands on the track.
-        transform.up = new Vector3(0, updown, x);
+        transform.up = new Vector3(0, updown, z);
 
 
 
