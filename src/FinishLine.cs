@@ -11,8 +11,6 @@ public class FinishLine : MonoBehaviour
     public static System.Action<int> OnLap = delegate(int a) {};
 
     private void OnTriggerEnter(Collider other) {
-        var pm = other.GetComponentInParent<PlayerMove>();
-
         if (other.GetComponentInParent<PlayerMove>()) {
             // The lap sound also plays on the ignored first crossing.
             Sounds.instance.LapSound();

@@ -65,7 +65,7 @@ public class PlayerMove : MonoBehaviour
 
         animator.SetFloat("horizontal", horizontalForce);
 
-        angle -= ((float)horizontalForce * speed) * Time.deltaTime;
+        angle -= (horizontalForce * speed) * Time.deltaTime;
 
         float updown = Mathf.Sin(angle);
 

@@ -27,7 +27,7 @@ public static class Utils
     /// </summary>
     public static List<bool> BoolStringToList(string boolString)
     {
-        List<bool> boolArray = new List<bool>(new bool[boolString.Length]); ;
+        List<bool> boolArray = new List<bool>(new bool[boolString.Length]);
         for (int i = 0; i < boolString.Length; i++)
         {
             if (boolString[i] == '1')
